@@ -23,6 +23,7 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             Console.WriteLine(Command(line));
+        Quit();
     }
 
     /**
@@ -34,6 +35,7 @@ public static class Program
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         GameObject.all.Clear();
         Time.timeScale = 1f;
+        PlayerPrefs.Reload();
         BuildManager();
         Wake(GameObject.all.ToList());
         SceneManager.LoadScene("1 Level");
@@ -89,6 +91,16 @@ public static class Program
         return "mode " + gm.mode + ", streak " + gm.winning_streak + ", card " + Describe(Player().GetComponent<CardScript>())
             + ", music " + gm.GetComponent<AudioSource>().volume + ", playing " + (playing == "" ? "none" : playing)
             + ", win screen " + (gm.win_screen.activeSelf ? "shown" : "hidden") + ", hint \"" + gm.stats.text + "\", time scale " + Time.timeScale;
+    }
+
+    /**
+     * Closes the game correctly, as the engine does on quitting: OnApplicationQuit to every object, then PlayerPrefs saved.
+     * */
+    public static void Quit()
+    {
+        foreach (var o in GameObject.all.ToList())
+            o.SendMessage("OnApplicationQuit");
+        PlayerPrefs.Save();
     }
 
     public static GameObject Player()

@@ -54,6 +54,14 @@ public class SoundManager : MonoBehaviour
 
     }
     /**
+     * Standard OnApplicationQuit function in Unity, called when the game closes correctly,
+     * so the saved mute state is used in the next run.
+     * */
+    void OnApplicationQuit()
+    {
+        PlayerPrefs.SetInt("closed_currectly", 1);
+    }
+    /**
      * Plays/Mutes all the SFX during the game
      * */
     public void MuteUnMute()

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -141,6 +142,24 @@ public class GameTests
         Assert.Equal("none", Field(state, "playing"));
         Program.Command("wait 0.1");
         Assert.Equal("0.7", Field(Program.Command("mute"), "music"));
+    }
+
+    [Fact]
+    public void MuteStateIsUsedInTheNextRunAfterClosingCorrectly()
+    {
+        File.Delete(PlayerPrefs.path);
+        Program.Start();
+        Assert.Equal("0.7", Field(Program.State(), "music"));
+        Program.Command("mute");
+        Program.Quit();
+        Program.Start();
+        Assert.Equal("0", Field(Program.State(), "music"));
+        Assert.Equal("none", Field(Stack(true), "playing"));
+        Program.Command("mute");
+        Program.Quit();
+        Program.Start();
+        Assert.Equal("0.7", Field(Program.State(), "music"));
+        File.Delete(PlayerPrefs.path);
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -332,18 +333,35 @@ namespace UnityEngine
         public static float realtimeSinceStartup => (float)(DateTime.Now - Process.GetCurrentProcess().StartTime).TotalSeconds;
     }
 
+    /** Kept in a file in the working directory: read on first use, written by Save. */
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, int> values = new Dictionary<string, int>();
+        public const string path = "PlayerPrefs.txt";
+        private static Dictionary<string, int> values;
+
+        private static Dictionary<string, int> Values => values ??= File.Exists(path)
+            ? File.ReadAllLines(path).Select(line => line.Split('=')).ToDictionary(pair => pair[0], pair => int.Parse(pair[1]))
+            : new Dictionary<string, int>();
 
         public static int GetInt(string key)
         {
-            return values.TryGetValue(key, out int value) ? value : 0;
+            return Values.TryGetValue(key, out int value) ? value : 0;
         }
 
         public static void SetInt(string key, int value)
         {
-            values[key] = value;
+            Values[key] = value;
+        }
+
+        public static void Save()
+        {
+            File.WriteAllLines(path, Values.Select(pair => pair.Key + "=" + pair.Value));
+        }
+
+        /** Drops what is held, so that the next use reads the file again, as a new run does. */
+        public static void Reload()
+        {
+            values = null;
         }
     }
 
