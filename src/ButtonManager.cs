@@ -52,5 +52,6 @@ public class ButtonManager : MonoBehaviour
         // ButtonManager.
         sound_manager.playSFX(SoundManager.SFX.BUTTON);
         reset();
+        sound_manager.startLevel();
     }
 }

@@ -128,6 +128,18 @@ public class GameTests
         Assert.Equal("1", Field(state, "time scale"));
         Assert.Equal("hidden", Field(state, "win screen"));
         Assert.EndsWith(" at 0 -3", Field(state, "card"));
+        Assert.Equal("0.7", Field(state, "music"));
+    }
+
+    [Fact]
+    public void RestartKeepsTheMusicMutedAfterTheWinScreen()
+    {
+        WinThreeInARow();
+        Program.Command("mute");
+        Program.Command("restart");
+        Assert.Equal("0", Field(Program.Command("wait 1"), "music"));
+        Program.Command("mute");
+        Assert.Equal("0.7", Field(Program.Command("restart"), "music"));
     }
 
     [Fact]
