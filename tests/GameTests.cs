@@ -94,22 +94,20 @@ public class GameTests
         Assert.EndsWith(" at 0 -3", Field(state, "card"));
     }
 
-    private static string WinThreeInARow()
-    {
-        Program.Start();
-        Stack(true);
-        Stack(true);
-        return Stack(true);
-    }
-
-    [Fact]
-    public void ThirdMatchInARowShowsTheWinScreen()
+    /** Starts the game and matches three times in a row; returns the mode played and the last state. */
+    private static (string mode, string state) WinThreeInARow()
     {
         Program.Start();
         string mode = Field(Program.State(), "mode");
         Stack(true);
         Stack(true);
-        var state = Stack(true);
+        return (mode, Stack(true));
+    }
+
+    [Fact]
+    public void ThirdMatchInARowShowsTheWinScreen()
+    {
+        var (mode, state) = WinThreeInARow();
         Assert.Equal("0", Field(state, "time scale"));
         Assert.Equal("shown", Field(state, "win screen"));
         string[] hints = { "\"הרוצ יפל םיאתהל\"", "\"רפסמ יפל םיאתהל\"", "\"עבצ יפל םיאתהל\"" };
@@ -188,8 +186,9 @@ public class GameTests
                 card.color_num = 2;
                 GameObject.FindGameObjectsWithTag("GameManager")[0].GetComponent<GameManager>().mode = (GameManager.MODE)mode;
                 var state = Program.Command("drag " + (-6 + 4 * target) + " 3");
-                Assert.Equal(target == new[] { 1, 0, 2 }[mode] ? "1" : "0", Field(state, "streak"));
-                Assert.Equal(target == new[] { 1, 0, 2 }[mode] ? "win" : "fail", Field(state, "playing"));
+                bool match = target == new[] { 1, 0, 2 }[mode];
+                Assert.Equal(match ? "1" : "0", Field(state, "streak"));
+                Assert.Equal(match ? "win" : "fail", Field(state, "playing"));
             }
     }
 
