@@ -36,9 +36,6 @@ public static class Program
         GameObject.all.Clear();
         Time.timeScale = 1f;
         PlayerPrefs.Reload();
-        BuildManager();
-        Wake(GameObject.all.ToList());
-        SceneManager.LoadScene("1 Level");
         Load();
         var cards = GameObject.all.Select(o => o.GetComponent<CardScript>()).Where(c => c != null && c.gameObject != Player());
         return "cards: " + string.Join(", ", cards.Select(Describe));
@@ -146,7 +143,7 @@ public static class Program
     }
 
     /**
-     * Loads "1 Level": every object that DontDestroyOnLoad does not keep goes, and the level is built again.
+     * Loads "1 Level": every object that DontDestroyOnLoad does not keep goes, and the level, its manager too, is built again.
      * */
     private static void Load()
     {
@@ -159,13 +156,13 @@ public static class Program
     }
 
     /**
-     * Awake goes to all the objects just made, then Start to all.
+     * Awake goes to all the objects just made, then Start to all that Awake did not destroy.
      * */
     private static void Wake(List<GameObject> made)
     {
         foreach (var o in made)
             o.SendMessage("Awake");
-        foreach (var o in made)
+        foreach (var o in made.Where(GameObject.all.Contains))
             o.SendMessage("Start");
     }
 
@@ -186,6 +183,7 @@ public static class Program
 
     private static void BuildLevel()
     {
+        BuildManager();
         var camera = new GameObject { tag = "MainCamera" };
         camera.AddComponent<Camera>();
         camera.transform.position = new Vector3(0f, 0f, -10f);

@@ -27,6 +27,12 @@ public class GameManager : MonoBehaviour
      * */
     void Awake()
     {
+        // A reloaded level brings its own manager again: the one kept from before stays, this one goes.
+        if (GameObject.FindGameObjectsWithTag("GameManager").Length > 1)
+        {
+            DestroyImmediate(gameObject);
+            return;
+        }
         button_manager = gameObject.GetComponent<ButtonManager>();
         sound_manager = gameObject.GetComponent<SoundManager>();
         // The manager survives scene reloads so mode and winning_streak carry over between rounds.

@@ -86,6 +86,8 @@ public class GameTests
         Assert.Equal("win", Field(state, "playing"));
         Assert.Equal("0", Field(state, "music"));
         Assert.EndsWith(" at 0 -3", Field(state, "card"));
+        // The reloaded level brings its own manager again, and only the one kept from before stays.
+        Assert.Single(GameObject.FindGameObjectsWithTag("GameManager"));
         // Only the first stacking of a round is scored: the frames after it add nothing.
         Assert.Equal("1", Field(Program.Command("wait 0.2"), "streak"));
         state = Stack(false);

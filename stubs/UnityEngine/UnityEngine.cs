@@ -33,6 +33,14 @@ namespace UnityEngine
             return copy;
         }
 
+        /** The object and its children are gone at once. */
+        public static void DestroyImmediate(GameObject target)
+        {
+            GameObject.all.Remove(target);
+            foreach (Transform child in target.transform)
+                DestroyImmediate(child.gameObject);
+        }
+
         /** The object and its children survive scene loads. */
         public static void DontDestroyOnLoad(GameObject target)
         {
