@@ -123,7 +123,7 @@ public class SoundManager : MonoBehaviour
     IEnumerator play(AudioSource a)
     {
         // Muting after the coroutine began does not stop it; the music volume is restored when the
-        // clip ends even if now muted.
+        // clip ends unless now muted.
         if (is_muted)
             yield break;
         background_music.volume = 0f;
@@ -136,6 +136,7 @@ public class SoundManager : MonoBehaviour
         }
         while (a.isPlaying);
         // finished playing the audioSource, un-mute
-        background_music.volume = max_volume_lvl;
+        if (!is_muted)
+            background_music.volume = max_volume_lvl;
     }
 }

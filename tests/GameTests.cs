@@ -203,5 +203,9 @@ public class GameTests
         var state = Program.Command("wait 0.6");
         Assert.Equal("0.7", Field(state, "music"));
         Assert.Equal("none", Field(state, "playing"));
+        // Muted while the sound plays, the music stays off when it ends.
+        Stack(true);
+        Program.Command("mute");
+        Assert.Equal("0", Field(Program.Command("wait 0.8"), "music"));
     }
 }
