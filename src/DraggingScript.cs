@@ -56,9 +56,9 @@ public class DraggingScript : MonoBehaviour
      * */
     private void TouchCard(CardScript card)
     {
-        // Keeps the first card touched until OnCollisionExit clears the flag, so a second contact
-        // does not replace the card being scored.
-        if (touching) // Prevent updating a recently placed card
+        // While dragging, a new contact replaces the card; after release, the card being scored is
+        // kept until OnCollisionExit of that card clears the flag.
+        if (touching && !dragging) // Prevent updating a recently placed card
             return;
         touching = true;
         last_touched_card = card;
@@ -68,8 +68,9 @@ public class DraggingScript : MonoBehaviour
      * */
     private void OnCollisionExit(Collision collision)
     {
-        // Any exit clears the flag, even while still touching another card.
-        touching = false;
+        // Only leaving the card held clears the flag, so crossing one card onto another still scores.
+        if (collision.gameObject.GetComponent<CardScript>() == last_touched_card)
+            touching = false;
     }
     /**
      * Standard OnCollisionEnter function in unity, called when we start touching another collider (card in our case)
