@@ -88,7 +88,7 @@ public class GameManager : MonoBehaviour
             Debug.Break(); // stop game
         }
         // take the first player we found
-        player_card = players[0].gameObject.GetComponent<CardScript>();
+        player_card = players[0].GetComponent<CardScript>();
         // checks which mode we are currently in and decides if they are equal
         bool equal = (mode == MODE.SHAPE && last_touched_card.shape_num == player_card.shape_num)
             || (mode == MODE.NUMBER && last_touched_card.number_of_shapes == player_card.number_of_shapes)

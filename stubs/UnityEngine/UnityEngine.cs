@@ -64,7 +64,6 @@ namespace UnityEngine
             all.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool keptOnLoad => transform.parent == null ? kept : transform.parent.gameObject.keptOnLoad;
 
