@@ -48,14 +48,14 @@ public class GameManager : MonoBehaviour
      * */
     public void SwitchMode()
     {
-        MODE temp;
+        MODE previous_mode;
         do
         {
             // Rerolls until the mode differs, so a switch always changes mode; with one MODE value
             // this would never end.
-            temp = mode;
+            previous_mode = mode;
             mode = (MODE)Random.Range(0, System.Enum.GetValues(typeof(MODE)).Length);
-        } while (mode == temp);
+        } while (mode == previous_mode);
 
     }
     /**
